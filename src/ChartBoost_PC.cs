@@ -1,0 +1,4 @@
+public class ChartBoost_PC : ChartBoostAd
+{
+
+}
