@@ -1,0 +1,15 @@
+/*
+ * The scene object the third-party ad wrappers (Chartboost) run their coroutines on. It sits on
+ * the scene root (Game.prefab).
+ */
+using UnityEngine;
+
+public class THPManager : MonoBehaviour
+{
+    public static THPManager Instance { get; private set; }
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+}
