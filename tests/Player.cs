@@ -11,6 +11,7 @@ using Xunit;
 
 public static class Player
 {
+    static readonly System.Collections.Generic.Dictionary<FieldInfo, object> initial = new System.Collections.Generic.Dictionary<FieldInfo, object>();
     static readonly string prefs = Path.Combine(Path.GetTempPath(), "snake-tests-" + Environment.ProcessId + ".json");
 
     // Ends the running program: every object, the engine's state and the game's singletons.
@@ -18,12 +19,14 @@ public static class Player
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
         Host.Reset();
+        // Each static field back to its start value (a collection at its start, emptied).
         foreach (Type t in typeof(User).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 if (!f.IsLiteral && !f.IsInitOnly)
                 {
-                    if (f.GetValue(null) is System.Collections.Generic.Stack<UnityEngine.UI.Image> s) s.Clear();
-                    else f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                    if (!initial.TryGetValue(f, out object v)) initial[f] = v = f.GetValue(null);
+                    v?.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(v, null);
+                    f.SetValue(null, v);
                 }
     }
 
