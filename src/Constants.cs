@@ -116,6 +116,9 @@ public static class Constants
         TUTORIAL_INTERACTIV_MENU,
         TUTORIAL_INTERSITIAL_NOTICIE,
         TUTORIAL_SOCCER,
+        RESULTS_PICKUPS,
+        LOADING,
+        CONSENT,
     }
 
     // Rich-text openers: 0 reward gold, 1 green, 2 red.

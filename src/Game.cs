@@ -1,7 +1,8 @@
 /*
  * The class the engine starts (the scene root, Game.prefab). Start loads the profile (User.Instance
  * also applies its graphics quality), starts the texts in the user's language, the ads, the battery
- * setting and the menu music, shows the splash and then the main menu. changeState closes the
+ * setting and the menu music, shows the splash and then the main menu, with the language picker
+ * over it on a first start (no language set yet). changeState closes the
  * screen of one state and opens the next; a run is started by Gamelogic.
  */
 using UnityEngine;
@@ -38,6 +39,11 @@ public class Game : MonoBehaviour
     {
         yield return new WaitForSeconds(1.0f);
         GUI2D.Instance.ShowMainMenuGUI();
+
+        if (!User.Instance.isLangSet)
+        {
+            GUI2D.Instance.ShowLocalizationGUI(true);
+        }
     }
 
     public void changeState(eGameState from, eGameState to, int extra = -1)

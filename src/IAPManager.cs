@@ -9,12 +9,12 @@ using Billing;
 
 public class IAPManager : MonoBehaviour
 {
-    public static IAPManager Instance { get; private set; }
+    public static IAPManager Instance;
 
     public delegate void PurchaseFailedDelegate(string item, int response);
-    public event PurchaseFailedDelegate onPurchaseFAILED;
+    public PurchaseFailedDelegate onPurchaseFAILED;
     public delegate void RestorePurchaseOKDelegate(string ids);
-    public event RestorePurchaseOKDelegate onRestorePurchaseOK;
+    public RestorePurchaseOKDelegate onRestorePurchaseOK;
 
     private void Awake()
     {

@@ -1,7 +1,8 @@
 /*
  * The language picker: one label per Constants.LANG_NAME entry. Picking a language stores it,
- * restarts Localization with it and, opened from settings, reopens the settings screen so its
- * texts follow.
+ * restarts Localization with it and reopens the screen beneath so its texts follow: settings, or
+ * on a first start the main menu, where a player in the EU who has not answered yet is then asked
+ * about personalized ads.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,6 +36,14 @@ public class LocalizationGUI : Popup
         if (!fromStart)
         {
             GUI2D.Instance.ReloadSettingsGUI();
+        }
+        else
+        {
+            GUI2D.Instance.ShowMainMenuGUI();
+            if (Util.isFromEURegion() && User.Instance.UserWantToSeeAD == 0)
+            {
+                GUI2D.Instance.CreateUserConsentPopup(0);
+            }
         }
     }
 

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class THPManager : MonoBehaviour
 {
-    public static THPManager Instance { get; private set; }
+    public static THPManager Instance;
 
     private void Awake()
     {

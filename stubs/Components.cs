@@ -36,7 +36,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 pos = position, rot = eulerAngles;
@@ -72,8 +71,6 @@ namespace UnityEngine
         public enum Axis { Horizontal, Vertical }
         float width = 100, height = 100;
 
-        public Rect rect { get { return new Rect(-width / 2, -height / 2, width, height); } }
-
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             if (axis == Axis.Horizontal) width = size; else height = size;
@@ -88,23 +85,14 @@ namespace UnityEngine
         }
     }
 
-    public struct Rect
-    {
-        public float x, y, width, height;
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-    }
-
     public class Animator : Behaviour
     {
         public void Rebind() { }
     }
 
-    public class AudioClip : Object { }
-
     // No sound device: a source holds its values and never plays.
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1;
         public bool loop;
         public bool isPlaying { get { return false; } }
@@ -120,7 +108,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material material = new Material();
-        public bool enabled = true;
     }
 
     public class Collider : Component
@@ -129,7 +116,10 @@ namespace UnityEngine
         public bool enabled = true;
     }
 
-    public class SphereCollider : Collider { }
+    public class SphereCollider : Collider
+    {
+        public float radius = 0.5f;
+    }
 
     public class ParticleSystem : Component
     {

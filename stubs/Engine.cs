@@ -1,5 +1,5 @@
 // Stands in for the Unity engine's services: Time, Input, Screen, Application, QualitySettings,
-// Debug (stdout), PlayerPrefs (a JSON file), JsonUtility (System.Text.Json) and Resources.
+// Debug (standard error), PlayerPrefs (a JSON file), JsonUtility (System.Text.Json) and Resources.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,7 +51,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message); }
+        public static void Log(object message) { Console.Error.WriteLine(message); }
     }
 
     // Kept in a JSON file ($PLAYERPREFS_FILE, else ./playerprefs.json), written on every change.
@@ -79,7 +79,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, JsonValue.Create(value)); }
         public static void SetString(string key, string value) { Set(key, JsonValue.Create(value)); }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         public static void Save() { string json = Prefs.ToJsonString(); File.WriteAllText(path, json); }
 
         public static int GetInt(string key, int defaultValue = 0)

@@ -19,6 +19,7 @@ namespace UnityEngine
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly HashSet<KeyCode> released = new HashSet<KeyCode>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         /// <summary>The live GameObjects (prefab templates from Resources.Load are not live).</summary>
         public static IReadOnlyList<GameObject> Objects { get { return objects.ToArray(); } }
@@ -36,7 +37,7 @@ namespace UnityEngine
             for (int n = (int)Math.Ceiling(seconds * 30 - 1e-3); n > 0; n--) Step(1f / 30);
         }
 
-        /// <summary>One frame: Start, FixedUpdate, Update, coroutines, LateUpdate, deferred destroys.</summary>
+        /// <summary>One frame: Start, FixedUpdate, Update, coroutines, LateUpdate, deferred destroys, contacts.</summary>
         public static void Step(float dt)
         {
             frame++;
@@ -67,20 +68,43 @@ namespace UnityEngine
                 toDestroy.Clear();
                 foreach (Object o in list) DestroyNow(o);
             }
+            Contacts();
             Input.up.Clear();
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to every live behaviour.</summary>
-        public static void ApplicationPause(bool paused)
+        // The physics engine's part: two enabled colliders on live, active objects whose spheres
+        // (radius around the world position) start to overlap get OnTriggerEnter(other), once per contact start.
+        static void Contacts()
         {
-            foreach (MonoBehaviour b in behaviours.ToArray()) if (b.awoken) Send(b, "OnApplicationPause", paused);
+            Collider[] all = objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Collider>())
+                .Where(c => c.enabled && !c.destroyed).ToArray();
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < all.Length; i++)
+                for (int j = i + 1; j < all.Length; j++)
+                {
+                    Collider a = all[i], b = all[j];
+                    if (a.gameObject == b.gameObject || (a.transform.position - b.transform.position).magnitude >= Radius(a) + Radius(b)) continue;
+                    now.Add((a, b));
+                    if (touching.Contains((a, b))) continue;
+                    Trigger(a, b);
+                    Trigger(b, a);
+                }
+            touching = now;
+        }
+
+        static float Radius(Collider c) { return c is SphereCollider s ? s.radius : 0.5f; }
+
+        static void Trigger(Collider c, Collider other)
+        {
+            foreach (Component b in c.gameObject.components.ToArray())
+                if (b is MonoBehaviour m && m.awoken && !m.destroyed && !other.destroyed) Send(m, "OnTriggerEnter", other);
         }
 
         /// <summary>Destroys every object and resets time, input, network, PlayerPrefs cache, Resources cache, ads.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray()) DestroyNow(go);
-            objects.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); released.Clear(); Input.up.Clear();
+            objects.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); released.Clear(); Input.up.Clear(); touching.Clear();
             frame = 0; Time.now = 0; Time.deltaTime = 0; Time.timeScale = 1;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Application.targetFrameRate = -1;

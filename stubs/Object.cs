@@ -23,8 +23,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Clone(original, null, true); }
         public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, true); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, true); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, true); }
 
         public static void Destroy(Object obj) { if (!dead(obj)) Host.DestroyLater(obj); }
         public static void DestroyImmediate(Object obj) { if (!dead(obj)) Host.DestroyNow(obj); }

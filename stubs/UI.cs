@@ -23,7 +23,12 @@ namespace UnityEngine.UI
         public void SetNativeSize() { }
     }
 
-    public class Button : MonoBehaviour { }
+    // onClick: the method of its screen that a press calls, with its argument ("onSteer 4"), set
+    // in the prefab as Unity's persistent onClick listener is.
+    public class Button : MonoBehaviour
+    {
+        public string onClick;
+    }
 
     public class Slider : MonoBehaviour
     {

@@ -30,14 +30,16 @@ public static class Player
                 }
     }
 
-    // A first start on a new device (fresh = true) or a restart on the same profile.
-    public static void Start(bool fresh = true)
+    // A first start on a new device (fresh = true: English picked, unless pick is false) or a
+    // restart on the same profile.
+    public static void Start(bool fresh = true, bool pick = true)
     {
         Quit();
         if (fresh) File.Delete(prefs);
         Quit();
         UnityEngine.Object.Instantiate(Resources.Load("Game"));
         Host.Run(2);
+        if (fresh && pick) Tap<LocalizationGUI>(l => l.onSelectLang((int)Constants.eSupportedLangs.English));
     }
 
     public static T Find<T>() where T : Component

@@ -148,7 +148,6 @@ public class ProfileTests
     public void EURegionIsCheckedOnceAndStored()
     {
         Player.Start();
-        Assert.False(U.isEUStatusChecked());
         Player.Tap<MainMenuGUI>(m => m.onSettings());
         int found = U.UserEURegionStatus, other = found == 1 ? 2 : 1;
         Assert.NotEqual(0, found);

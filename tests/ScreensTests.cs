@@ -1,5 +1,6 @@
 // Issue 4: the start, the menus, settings and the popups, as a player reaches them.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -29,6 +30,34 @@ public class ScreensTests
         Assert.Null(GUI2D.Instance.fadeGUI);
         Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString("PlayerData", "")));
         Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void FirstStart_PicksLanguageThenAsksConsentInEU()
+    {
+        CultureInfo was = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a device in the EU
+        CultureInfo.CurrentCulture.ClearCachedData();
+        try
+        {
+            Player.Start(true, false);
+            Assert.False(User.Instance.isLangSet);
+            Assert.Equal("PLAY", Player.Find<MainMenuGUI>().texts[0].text);
+            Player.Tap<LocalizationGUI>(l => l.onSelectLang((int)Constants.eSupportedLangs.German));
+            Assert.Equal("SPIELEN", Player.Find<MainMenuGUI>().texts[0].text);
+            Player.Tap<UserConsentPopup>(c => c.onDecline());
+            Assert.Null(Player.Find<UserConsentPopup>());
+            Player.Start(false);
+            Assert.Null(Player.Find<LocalizationGUI>());
+            Assert.Null(Player.Find<UserConsentPopup>());
+            Assert.Equal((true, 2), (User.Instance.isLangSet, User.Instance.UserWantToSeeAD));
+            Assert.Empty(Host.Errors);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = was;
+            CultureInfo.CurrentCulture.ClearCachedData();
+        }
     }
 
     [Fact]
