@@ -1,5 +1,5 @@
-// Stands in for the Unity player loop: the host's side (the start program and tests) runs frames,
-// reports released keys and lists the live objects. Messages are found by name, public or private,
+// Stands in for the Unity player loop and the physics engine's contact reports: the host's side
+// (the start program and tests) runs frames, reports released keys and lists the live objects. Messages are found by name, public or private,
 // the most derived declaration only; an exception in one is printed and kept in Errors, like Unity logs it.
 using System;
 using System.Collections;

@@ -1,5 +1,5 @@
-// A run (issue 5): play, steer, boost, pause, results, and the collisions the physics engine would
-// report, played through SnakeElem.OnTriggerEnter on the snake's parts.
+// A run (issues 5, 9): play, steer, boost, pause, results, the road the generator lays, and the
+// collisions: met through the frames, and each rule played through SnakeElem.OnTriggerEnter.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,6 +11,8 @@ public class RunTests
     static Vector3 Head => GM.snake[0].transform.position;
     static int Score => int.Parse(GUI2D.Hud.scoreLbl.text.Replace(".", ""));
     static int Fruits => Host.Objects.Count(g => g.GetComponent<Fruit>() != null);
+    // What the generator has laid, by prefab (the segments it dropped go at the frame's end).
+    static int Laid(string prefab) => Host.Objects.Count(g => g.name == prefab + "(Clone)");
 
     static void Play() { Player.Tap<MainMenuGUI>(m => m.onPlay(), 2.5f); }
     static void Steer(int b, float wait = 1) { Player.Tap<Hud>(h => h.onSteer(b), wait); }
@@ -78,6 +80,49 @@ public class RunTests
         Assert.False(Player.Find<Results>().hiScoreBadge.gameObject.activeSelf);
         Assert.Null(Player.Find<TutorialPopup>());
         Assert.Equal(100, User.Instance.Coin);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void UnsteeredRunEatsOnTheRoadAndEndsOnAnObstacle()
+    {
+        Player.Start();
+        Play();
+        for (int i = 0; i < 300 && GM.isIngame(); i++) Host.Run(0.5f);
+        Assert.True(GM.isEndgame());
+        Assert.Equal(5, Mathf.RoundToInt(Head.x)); // still on its lane: not off the road
+        Assert.True(Head.z > 30);                  // past the blank start area
+        Host.Run(1);
+        Assert.True(int.Parse(Player.Find<Results>().statsLbls[1].text) > 5);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void GeneratorLaysOneButterflyAfterTutorialOnePowerupsUnlessGhostSoccerOnlyInSoccer()
+    {
+        Player.Start();
+        Play();
+        int powerups = Laid("Powerup"); // on the two segments laid at the start
+        GM.activatePowerup(ePowerup.Invulnerablity);
+        RoadGenerator.Instance.updateRoads(300);
+        Assert.Equal((0, powerups, 0, 0), (Laid("ButterFly"), Laid("Powerup"), Laid("SoccerBall"), Laid("SoccerGoal")));
+        Assert.True(Laid("Rock") > 0);
+
+        User.Instance.completeTutorial(1);
+        Player.Key(KeyCode.Escape, 0.1f);
+        Player.Tap<Hud>(h => h.onExit(), 3);
+        Play();
+        RoadGenerator.Instance.updateRoads(300);
+        Assert.Equal(1, Laid("ButterFly"));
+        Assert.True(Laid("Powerup") > 0);
+
+        Player.Key(KeyCode.Escape, 0.1f);
+        Player.Tap<Hud>(h => h.onExit(), 3);
+        for (int i = 0; i < (int)eGameModes.Soccer; i++) Player.Tap<MainMenuGUI>(m => m.onGameMode(), 0);
+        Play();
+        RoadGenerator.Instance.updateRoads(300);
+        Assert.True(Laid("SoccerBall") > 0 && Laid("SoccerGoal") > 0);
+        Assert.Equal((0, 0), (Laid("Wall"), Laid("Gate")));
         Assert.Empty(Host.Errors);
     }
 
@@ -230,12 +275,7 @@ public class RunTests
         Assert.True(GM.isIngame());
         Host.Run(0.3f); // the boost is over
 
-        wall = Put<RoadObject>((int)Constants.eLayers.Obstacle);
-        wall.isBreakAble = true;
-        Hit(wall); // not boosting: a crash
-        Assert.True(GM.isEndgame());
-        Host.Run(1);
-        Assert.True(wall != null);
+        Crash();
         Assert.Null(Player.Find<Results>());
         Player.Tap<ButterflyRewardPopup>(b => b.onGet());
         Assert.Null(Player.Find<ButterflyRewardPopup>());
