@@ -98,6 +98,19 @@ public class RunTests
     }
 
     [Fact]
+    public void UTurnBesideItsBodyGoesOnTurningIntoItEnds()
+    {
+        Player.Start();
+        Play();
+        Steer(0, 0.5f);
+        Steer(3, 0.5f); // down, a cell beside its body
+        Assert.True(GM.isIngame());
+        Steer(1, 0.5f); // into it
+        Assert.True(GM.isEndgame());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void GeneratorLaysOneButterflyAfterTutorialOnePowerupsUnlessGhostSoccerOnlyInSoccer()
     {
         Player.Start();
