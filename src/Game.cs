@@ -2,8 +2,8 @@
  * The class the engine starts (the scene root, Game.prefab). Start loads the profile (User.Instance
  * also applies its graphics quality), starts the texts in the user's language, the ads, the battery
  * setting and the menu music, shows the splash and then the main menu, with the language picker
- * over it on a first start (no language set yet). changeState closes the
- * screen of one state and opens the next; a run is started by Gamelogic.
+ * over it on a first start (no language set yet). changeState closes the screen of one state and
+ * opens the next; a run is started by Gamelogic.
  */
 using UnityEngine;
 using System.Collections;

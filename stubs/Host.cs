@@ -1,6 +1,7 @@
 // Stands in for the Unity player loop and the physics engine's contact reports: the host's side
-// (the start program and tests) runs frames, reports released keys and lists the live objects. Messages are found by name, public or private,
-// the most derived declaration only; an exception in one is printed and kept in Errors, like Unity logs it.
+// (the start program and tests) runs frames, reports released keys and lists the live objects.
+// Messages are found by name, public or private, the most derived declaration only; an exception
+// in one is printed and kept in Errors, like Unity logs it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -73,7 +74,8 @@ namespace UnityEngine
         }
 
         // The physics engine's part: two enabled colliders on live, active objects whose spheres
-        // (radius around the world position) start to overlap get OnTriggerEnter(other), once per contact start.
+        // (radius around the world position) start to overlap get OnTriggerEnter(other), once per
+        // contact start.
         static void Contacts()
         {
             Collider[] all = objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Collider>())
