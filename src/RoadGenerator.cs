@@ -79,7 +79,7 @@ public class RoadGenerator : MonoBehaviour
 
 			if( nextRoadIdx >= eBlankRoads )
 			{
-				fillRoad( road.GetComponent<Road>().RoadPattern );
+				fillRoad( roads[roads.Count - 1].RoadPattern );
 			}
 		}
 
