@@ -21,8 +21,8 @@ public class AdInterface
 
     public virtual void init(bool debugMode) 
     {
-        Log("init...");
         debugModeEnabled = debugMode;
+        Log("init...");
         isEnabled = true;
     }
 

@@ -1278,7 +1278,7 @@ public class GameMode
 	{
 		directMovements = 3;
 		
-		if( moveDir[0] == 1 && moveDir[1] == -1 )
+		if( moveDir[0] == 1 && moveDir[1] == 0 )
 		{
 			if( User.Instance.ControlMethod == (int)Constants.eControllerType.Swipe )
 			{
@@ -1291,7 +1291,7 @@ public class GameMode
 				controlBuffer[1] = 0;
 			}
 		}
-		else if( moveDir[0] == 1 && moveDir[1] == 1 )
+		else if( moveDir[0] == 0 && moveDir[1] == -1 )
 		{
 			if( User.Instance.ControlMethod == (int)Constants.eControllerType.Swipe )
 			{
@@ -1304,7 +1304,7 @@ public class GameMode
 				controlBuffer[1] = 0;
 			}
 		}
-		else if( moveDir[0] == 1 && moveDir[1] == 1 )
+		else if( moveDir[0] == 0 && moveDir[1] == 1 )
 		{
 			if( User.Instance.ControlMethod == (int)Constants.eControllerType.Swipe )
 			{
@@ -1317,7 +1317,7 @@ public class GameMode
 				controlBuffer[1] = 1;
 			}
 		}
-		else if( moveDir[0] == 1 && moveDir[1] == 1 )
+		else if( moveDir[0] == -1 && moveDir[1] == 0 )
 		{
 			if( User.Instance.ControlMethod == (int)Constants.eControllerType.Swipe )
 			{
@@ -1730,6 +1730,7 @@ public class GameMode
 			return;
 		}
 
+		gmState = eGameModeState.Restarting;
 		GUI2D.Instance.CreateFadeGUI( true, 0.5f );
 		gamelogic.StartCoroutine( _restart( needStart, extraParam ) );
 	}
@@ -1970,6 +1971,7 @@ public class GameMode
 			
 			if( isIngame() == false )
 			{
+				coinPickUpSoundStacked = 0;
 				yield break;
 			}
 			
@@ -2043,7 +2045,7 @@ public class GameMode
 				{
 					psr.material = particleComponent.materials[6];
 				}
-				else if( rt != eRoadObjectType.Fruit_Apple )
+				else
 				{
 					if( Util.isEasterPeriod( false ) == true )
 					{

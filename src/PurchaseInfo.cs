@@ -1,6 +1,6 @@
 /*
  * Plain value describing a store item: its item index, purchase ID, display name and description.
- * Instances made with the default constructor hold item -1 and empty strings.
+ * The one-argument constructor holds the given item (-1 by default) and empty strings.
  */
 using UnityEngine;
 
@@ -13,7 +13,7 @@ public struct PurchaseInfo
 
     public PurchaseInfo(int it = -1)
     {
-        item = -1; purchaseID = string.Empty; itemName = string.Empty; desc = string.Empty;
+        item = it; purchaseID = string.Empty; itemName = string.Empty; desc = string.Empty;
     }
 
     public PurchaseInfo(int it, string pID, string iName, string desc)

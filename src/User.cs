@@ -298,14 +298,13 @@ public class User
     }
 
     /// <summary>
-    /// Appends at most one slot, so gm may be at most hiScores.Count; a larger gm throws when
-    /// indexed. A new record updates both the stored score and the sent score, then submits it. For
-    /// example, with 120 stored, 150 is saved and submitted and returns true; 150 again returns
-    /// false.
+    /// Appends zeros up to gm when the list is shorter. A new record updates both the stored score
+    /// and the sent score, then submits it. For example, with 120 stored, 150 is saved and
+    /// submitted and returns true; 150 again returns false.
     /// </summary>
     public bool setHiScore(int gm, int newScore)
     {
-        if (gm >= data.hiScores.Count)
+        while (gm >= data.hiScores.Count)
         {
             data.hiScores.Add(0);
         }
@@ -324,7 +323,7 @@ public class User
     }
 
     /// <summary>
-    /// An append lands at index Count, which matches gm only when gm equals Count.
+    /// A shorter list gets zeros up to gm before the append.
     /// </summary>
     public void setSubmittedHiScore(int gm, int newScore)
     {
@@ -334,6 +333,7 @@ public class User
         }
         else
         {
+            while (data.hiScoresSent.Count < gm) data.hiScoresSent.Add(0);
             data.hiScoresSent.Add(newScore);
         }
     }
@@ -344,7 +344,7 @@ public class User
         // skipped.
         for(int i = 0; i < data.hiScores.Count && i < data.hiScoresSent.Count; i++)
         {
-            if(data.hiScores[i] > 0 && data.hiScoresSent[i] != 0)
+            if(data.hiScores[i] > 0 && data.hiScoresSent[i] == 0)
             {
                 GameServicesManager.Instance.submitScore(Constants.getLeadBoardsID(i), data.hiScores[i]);
             }
@@ -650,8 +650,9 @@ public class User
         }
         else
         {
-            if (tutorial > 0 && tutorial < (int)Constants.eTutorials.MAX)
+            if (tutorial >= 0 && tutorial < (int)Constants.eTutorials.MAX)
             {
+                while (data.tutorialsCompleted.Count < id) data.tutorialsCompleted.Add(0);
                 data.tutorialsCompleted.Add(1);
                 return true;
             }

@@ -131,14 +131,21 @@ public class ProfileTests
     }
 
     [Fact]
-    public void OldProfileVersionAsksForSoccerTutorialAndIsRestamped()
+    public void OldProfileAsksForSoccerTutorialIsRestampedAndGrowsItsShortLists()
     {
         Player.Start();
         U.Data.version = 20;
+        U.Data.tutorialsCompleted.RemoveRange(5, 8); // from before the newer tutorials and modes
+        U.Data.hiScores.RemoveRange(3, 2);
+        U.Data.hiScoresSent.RemoveRange(3, 2);
         string key = "RC4_KEY_PLACEHOLDER";
         PlayerPrefs.SetString("PlayerData", RC4.Encrypt(key, Zipper.ZipString(JsonUtility.ToJson(U.Data))));
         Player.Start(false);
         Assert.True(U.NeedToShowSoccerModeTutorial);
+        Assert.True(U.completeTutorial((int)Constants.eTutorials.SOCCER));
+        Assert.Equal((true, false), (U.isTutorialCompleted(12), U.isTutorialCompleted(5)));
+        Assert.True(U.setHiScore(4, 10));
+        Assert.Equal((0, 10, 10), (U.getHiScore(3), U.getHiScore(4), U.Data.hiScoresSent[4]));
         Player.Start(false);
         Assert.Equal((23, false), (U.Data.version, U.NeedToShowSoccerModeTutorial));
         Assert.Empty(Host.Errors);

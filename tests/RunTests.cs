@@ -298,6 +298,21 @@ public class RunTests
     }
 
     [Fact]
+    public void ExtraLifeAtTheRoadsSideTurnsBackOntoTheRoad()
+    {
+        Player.Start();
+        Play();
+        Hit(Item(eRoadObjectType.ButterFly));
+        Steer(0, 4); // left, off the side after 2.5 s: up, then right
+        Assert.False(GM.isPowerupActive(ePowerup.ExtraLife));
+        Assert.True(GM.isIngame());
+        Assert.InRange(Head.x, 1, 3);
+        Steer(2, 8); // up, past the ghost's end
+        Assert.True(GM.isIngame());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void SoccerBallCarriedIntoGoalScoresAGoal()
     {
         Player.Start();
