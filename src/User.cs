@@ -634,8 +634,8 @@ public class User
     }
 
     /// <summary>
-    /// Returns true only when a tutorial changes from 0 to 1. For an ID past the list end, a 1 is
-    /// appended at index Count, which matches the ID only when the ID equals Count.
+    /// Returns true only when a tutorial changes from 0 to 1. For an ID past the list end, zeros
+    /// fill the list up to the ID and a 1 is appended at its index.
     /// </summary>
     public bool completeTutorial(int tutorial)
     {
