@@ -28,8 +28,8 @@ public static class Constants
 
     public enum eMainMenuScreens
     {
-        OPEN_SNAKE_SELECTION = (int)eGameState.SnakeSelection,
-        OPEN_SNAKE_GAMBLING = (int)eGameState.SnakeGambling,
+        OPEN_SNAKE_SELECTION = eGameState.SnakeSelection,
+        OPEN_SNAKE_GAMBLING = eGameState.SnakeGambling,
     }
 
     public enum eMenuWorld { SELECTION }

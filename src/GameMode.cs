@@ -2110,11 +2110,11 @@ public class GameMode
 			
 			if( needCrazyMode() ==  true )
 			{
-				lastPlayedClip = SoundManager.Instance.PlayMusic( (SoundManager.eSoundClip2D)( SoundManager.eSoundClip2D.mus_Game_B + clipToPlayIdx ) );
+				lastPlayedClip = SoundManager.Instance.PlayMusic( SoundManager.eSoundClip2D.mus_Game_B + clipToPlayIdx );
 			}
 			else
 			{
-				lastPlayedClip = SoundManager.Instance.PlayMusic( (SoundManager.eSoundClip2D)( SoundManager.eSoundClip2D.mus_Game_Karsa_B1 + clipToPlayIdx ) );
+				lastPlayedClip = SoundManager.Instance.PlayMusic( SoundManager.eSoundClip2D.mus_Game_Karsa_B1 + clipToPlayIdx );
 			}
 			SoundManager.Instance.ChangeTrackByFade( nextClip, lastPlayedClip );
 			

@@ -25,7 +25,7 @@ public class Popup : BaseGUI
 
         int cnt = PopupBgrGUI.InstanceCounter;
 
-        Image bgrImg = ((Component)bgr).GetComponentInChildren<Image>();
+        Image bgrImg = bgr.GetComponentInChildren<Image>();
         Image lastImg = backGrounds.Count > 0 ? backGrounds.Peek() : null;
         if(lastImg != null)
         {
@@ -53,7 +53,7 @@ public class Popup : BaseGUI
 
             bgr.backDelegate -= onClosePopup;
 
-            Destroy(((Component)bgr).gameObject);
+            Destroy(bgr.gameObject);
         }
 
         bgr = null;
@@ -72,7 +72,7 @@ public class Popup : BaseGUI
 
     public void setScaleX()
     {
-        float screenRatio = (float)Screen.width / (float)Screen.height;
+        float screenRatio = (float)Screen.width / Screen.height;
 
         if (screenRatio > (4.0f / 3.0f))
         {

@@ -369,7 +369,7 @@ public class User
 
     public int getRoadTheme()
     {
-        return (int)GameBalance.getRoadThemeBySnake(LastSelectedSnake);
+        return GameBalance.getRoadThemeBySnake(LastSelectedSnake);
     }
 
     /// <summary>
@@ -616,10 +616,9 @@ public class User
     /// </summary>
     public bool isTutorialCompleted(int tutorial)
     {
-        int id = (int)tutorial;
-        if(id >= 0 && id < data.tutorialsCompleted.Count)
+        if(tutorial >= 0 && tutorial < data.tutorialsCompleted.Count)
         {
-            return data.tutorialsCompleted[id] == 1;
+            return data.tutorialsCompleted[tutorial] == 1;
         }
 
         return false;
@@ -639,12 +638,11 @@ public class User
     /// </summary>
     public bool completeTutorial(int tutorial)
     {
-        int id = (int)tutorial;
-        if (id >= 0 && id < data.tutorialsCompleted.Count)
+        if (tutorial >= 0 && tutorial < data.tutorialsCompleted.Count)
         {
-            if (data.tutorialsCompleted[id] == 0)
+            if (data.tutorialsCompleted[tutorial] == 0)
             {
-                data.tutorialsCompleted[id] = 1;
+                data.tutorialsCompleted[tutorial] = 1;
                 return true;
             }
         }
@@ -652,7 +650,7 @@ public class User
         {
             if (tutorial >= 0 && tutorial < (int)Constants.eTutorials.MAX)
             {
-                while (data.tutorialsCompleted.Count < id) data.tutorialsCompleted.Add(0);
+                while (data.tutorialsCompleted.Count < tutorial) data.tutorialsCompleted.Add(0);
                 data.tutorialsCompleted.Add(1);
                 return true;
             }
@@ -743,7 +741,7 @@ public class User
     public bool isLangSet
     {
         get { return data.langSetup == (int)(UserData.eBoolean.True); }
-        set { data.langSetup = value ? (int)(UserData.eBoolean.True) : (int)(UserData.eBoolean.False);; }
+        set { data.langSetup = value ? (int)(UserData.eBoolean.True) : (int)(UserData.eBoolean.False); }
     }
 
     public bool isGameCheckedOut(Constants.eGalnoDexGames id)

@@ -9,7 +9,7 @@ public class WindowGUI : BaseGUI
 {
     public void setScaleX()
     {
-        float w = (float)Screen.width / (float)Screen.height;
+        float w = (float)Screen.width / Screen.height;
         if (w >= 0.5f)
         {
             RectTransform rt = GetComponent<RectTransform>();
