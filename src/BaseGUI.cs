@@ -26,21 +26,17 @@ public class BaseGUI : MonoBehaviour
     {
         if (!Localization.Instance.isInited())
             return;
-        Text[] txtArray = texts.ToArray();
-        if (txtArray != null)
+        for (int i = 0; i < texts.Count; i++)
         {
-            for (int i = 0; i < txtArray.Length; i++)
+            int id;
+            if (texts[i].text.StartsWith("[ID]"))
             {
-                int id = -1;
-                if (txtArray[i].text.StartsWith("[ID]"))
+                string idString = texts[i].text.Substring(4);
+                if (int.TryParse(idString, out id))
                 {
-                    string idString = txtArray[i].text.Substring(4);
-                    if (int.TryParse(idString, out id))
-                    {
-                        string withoutPostfix = Localization.Instance.getText((Constants.eLocStrings)id);
-                        if (withoutPostfix != null)
-                            txtArray[i].text = withoutPostfix;
-                    }
+                    string localized = Localization.Instance.getText((Constants.eLocStrings)id);
+                    if (localized != null)
+                        texts[i].text = localized;
                 }
             }
         }

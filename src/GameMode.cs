@@ -714,8 +714,6 @@ public class GameMode
 	{
 		int snakeLen = snake.Count;
 
-		int[] lastMoveDir = new int[2] { moveDir[0], moveDir[1] };
-
 		if( directMovements == 0 && commands.Count > actCommand )
 		{
 			bool needControl = false;
@@ -802,7 +800,7 @@ public class GameMode
 
 		snake[0].transform.position = nextPos;
 
-		float oldRot = snake[0].rotPrevY; // Rotation for SnakeHead
+		// Rotation for SnakeHead
 		float nextRot = actRotY;
 		//rotate snake only if motion needs it
 		if( snake[0].transform.eulerAngles.y != actRotY )
@@ -845,17 +843,12 @@ public class GameMode
 		}
 
 		//--- Update Other Snake Parts ---
-		Vector3 oldOtherPos = new Vector3();
 		Vector3 nextOtherPos = new Vector3();
 
-		float oldOtherRot = 0;
 		float nextOtherRot = 0;
 
 		for( int i = 1; i < snakeLen; i++ )
 		{
-			oldOtherPos = snake[i].transform.position;
-			oldOtherRot = snake[i].transform.eulerAngles.y;
-
 			nextOtherPos = needCrazyMode() == false ? Mathfx.Berp( snake[i].origiPos, snake[i].moveTarget, moveTime / maxMoveTime ) : Vector3.Lerp( snake[i].origiPos, snake[i].moveTarget, moveTime / maxMoveTime );
 
 			nextOtherPos.y = i % 2 == 1 ? 0.025f : Gamelogic.ePlayerStartPos.y;

@@ -23,8 +23,6 @@ public class Popup : BaseGUI
         bgr = GUI2D.Instance.CreatePopupBgrGUI(transform);
         bgr.backDelegate += onClosePopup;
 
-        int cnt = PopupBgrGUI.InstanceCounter;
-
         Image bgrImg = bgr.GetComponentInChildren<Image>();
         Image lastImg = backGrounds.Count > 0 ? backGrounds.Peek() : null;
         if(lastImg != null)

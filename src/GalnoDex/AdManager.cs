@@ -247,8 +247,7 @@ namespace GalnoDex
 
             if (!Util.isActivateNetworkConnection() || (!canShowFullScreenAd() && !canShowVideoAd()))
             {
-                DateTime nowm = Util.GetNow();
-                if ((nowm - moreGamesTimer).TotalSeconds >= 300d)
+                if ((now - moreGamesTimer).TotalSeconds >= 300d)
                 {
                     resetMoreGamesTimer();
                     if (!User.Instance.isGameCheckedOut(Constants.eGalnoDexGames.HTRP))
