@@ -114,7 +114,7 @@ public class GameMode
 	bool changeMoveTarget = false;
 	//--- Move Info --- 
 
-	const int fruitVal = 10;
+	const int snakeHeadLayer = 10;
 
 	//--- Powerups ---
 	private int ghostBlDir = 1;
@@ -151,7 +151,7 @@ public class GameMode
 	virtual public void init()
 	{
 		gmState = eGameModeState.Prepare;
-		_butterFlyGenerated = User.Instance.isTutorialCompleted( 1 ) ? 0 : 1;
+		_butterFlyGenerated = User.Instance.isTutorialCompleted( (int)Constants.eTutorialTypes.CONGRATULATION ) ? 0 : 1;
 
 		initWorld();
 		
@@ -234,7 +234,7 @@ public class GameMode
 	virtual public void start()
 	{
 		gmState = eGameModeState.Ingame;
-		User.Instance.addStat( 4, 1 );
+		User.Instance.addStat( (int)Constants.eUserStats.GamesPlayed, 1 );
 
 		distTaken = 0;
 		scoreTaken = 0;
@@ -664,7 +664,7 @@ public class GameMode
 
 			if( i == 0 )
 			{
-				snakeElem.layer = 10;
+				snakeElem.layer = snakeHeadLayer;
 			}
 			else if( i == 1 )
 			{
@@ -672,7 +672,7 @@ public class GameMode
 			}
 			else 
 			{
-				snakeElem.layer = 11;
+				snakeElem.layer = (int)Constants.eLayers.SnakeElem;
 			}
 			
 			SnakeElem se = snakeElem.GetComponent<SnakeElem>();
@@ -1106,7 +1106,7 @@ public class GameMode
 		
 		tmpObj.transform.position = snakeTailPos;
 		tmpObj.transform.eulerAngles = new Vector3( 0, snakeTailRotY, 0 );
-		tmpObj.layer = 11;
+		tmpObj.layer = (int)Constants.eLayers.SnakeElem;
 		
 		SnakeElem se = tmpObj.GetComponent<SnakeElem>();
 
@@ -1506,7 +1506,7 @@ public class GameMode
 		{
 		case Constants.eLayers.Obstacle:
 		{
-			if( go.gameObject.layer == 10 )
+			if( go.gameObject.layer == snakeHeadLayer )
 			{
 				EventTrigger eventTrigger = other.gameObject.GetComponent<EventTrigger>();
 
@@ -1570,7 +1570,7 @@ public class GameMode
 		}
 		case Constants.eLayers.SnakeElem:
 		{
-			if( go.gameObject.layer == 10 )
+			if( go.gameObject.layer == snakeHeadLayer )
 			{
 				if( isPowerupActive( ePowerup.ExtraLife ) == true )
 				{
@@ -1592,7 +1592,7 @@ public class GameMode
 		{
 			UnityEngine.Object.Destroy( other.gameObject );
 			
-			if( go.gameObject.layer != fruitVal )
+			if( go.gameObject.layer != snakeHeadLayer )
 			{
 				truncateTheSnake( go.snakeElemIdx );
 			}
@@ -1680,14 +1680,14 @@ public class GameMode
 		
 		addScore( GameBalance.getGameObjectScoreVal( sBall.objectType ), true );
 
-		if( User.Instance.isTutorialCompleted( 12 ) == false )
+		if( User.Instance.isTutorialCompleted( (int)Constants.eTutorials.SOCCER ) == false )
 		{
 			Gamelogic.GM().pause();
 			
-			User.Instance.completeTutorial( 12 );
+			User.Instance.completeTutorial( (int)Constants.eTutorials.SOCCER );
 			User.Instance.saveData();
 			
-			GUI2D.Instance.CreateTutorialPopup( 12, 1 );
+			GUI2D.Instance.CreateTutorialPopup( (int)Constants.eTutorials.SOCCER, 1 );
 		}
 		
 		GUI2D.Hud.setKickButton( true );
