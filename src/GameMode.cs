@@ -1490,7 +1490,7 @@ public class GameMode
 	}
 
 	//  DEBUG
-	private void updateDebuyKey()
+	private void updateDebugKey()
 	{
 	}
 
@@ -2099,7 +2099,7 @@ public class GameMode
 		
 		if( lastPlayedClip == null || lastPlayedMusicIdx != clipToPlayIdx )
 		{
-			AudioSource nextClip = lastPlayedClip;
+			AudioSource prevClip = lastPlayedClip;
 			
 			if( needCrazyMode() ==  true )
 			{
@@ -2109,7 +2109,7 @@ public class GameMode
 			{
 				lastPlayedClip = SoundManager.Instance.PlayMusic( SoundManager.eSoundClip2D.mus_Game_Karsa_B1 + clipToPlayIdx );
 			}
-			SoundManager.Instance.ChangeTrackByFade( nextClip, lastPlayedClip );
+			SoundManager.Instance.ChangeTrackByFade( prevClip, lastPlayedClip );
 			
 			lastPlayedMusicIdx = clipToPlayIdx;
 		}
