@@ -1,4 +1,4 @@
-// Issue 3: the profile (User) as the game keeps it, and the data it rests on.
+// The profile (User) as the game keeps it, and the data it rests on.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// A run (issues 5, 9): play, steer, boost, pause, results, the road the generator lays, and the
+// A run: play, steer, boost, pause, results, the road the generator lays, and the
 // collisions: met through the frames, and each rule played through SnakeElem.OnTriggerEnter.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 4: the start, the menus, settings and the popups, as a player reaches them.
+// The start, the menus, settings and the popups, as a player reaches them.
 using System;
 using System.Globalization;
 using System.IO;

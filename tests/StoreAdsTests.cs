@@ -1,4 +1,4 @@
-// Issue 6: snake gambling, the store, rewarded videos and interstitials, as a player reaches them.
+// Snake gambling, the store, rewarded videos and interstitials, as a player reaches them.
 using System.Linq;
 using System.Reflection;
 using GalnoDex;
